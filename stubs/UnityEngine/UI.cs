@@ -1,0 +1,22 @@
+// A stand-in for the Unity engine, not the engine itself: the UI text that the score shows.
+using System;
+
+namespace UnityEngine.UI;
+
+/// <summary>
+/// Prints the text it is given.
+/// </summary>
+public class Text : Component
+{
+    private string value;
+
+    public string text
+    {
+        get { return value; }
+        set
+        {
+            this.value = value;
+            Console.WriteLine(gameObject.name + " text: " + value);
+        }
+    }
+}
