@@ -1,5 +1,4 @@
-// A stand-in for the Unity engine, not the engine itself: objects, components, transforms and
-// behaviours, with only the members that the game's scripts, the start and the tests call.
+// A stand-in for the Unity engine, not the engine itself: objects, components and behaviours.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -69,10 +68,7 @@ public class GameObject : Object
         T component = new T();
         component.gameObject = this;
         components.Add(component);
-        if (activeInHierarchy)
-        {
-            component.Call("Awake");
-        }
+        component.Call("Awake");
         return component;
     }
 
@@ -124,11 +120,6 @@ public class Component : Object
         return gameObject.GetComponent<T>();
     }
 
-    public T[] GetComponentsInChildren<T>() where T : Component
-    {
-        return gameObject.GetComponentsInChildren<T>();
-    }
-
     /// <summary>
     /// Calls the named method while the object is active, private ones included.
     /// </summary>
@@ -152,11 +143,7 @@ public class Transform : Component
     public Vector3 eulerAngles;
     private Transform parentRef;
 
-    public Vector3 localEulerAngles
-    {
-        get { return eulerAngles; }
-        set { eulerAngles = value; }
-    }
+    public Vector3 localEulerAngles { get { return eulerAngles; } }
 
     public Vector3 position
     {

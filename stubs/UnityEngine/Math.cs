@@ -1,5 +1,4 @@
-// A stand-in for the Unity engine, not the engine itself: vectors, time and typed input, with
-// only the members that the game's scripts, the start and the tests call.
+// A stand-in for the Unity engine, not the engine itself: vectors, time and typed input.
 using System;
 using System.Collections.Generic;
 
@@ -17,18 +16,13 @@ public struct Vector2
     }
 
     public static Vector2 zero { get { return new Vector2(0.0f, 0.0f); } }
-    public static Vector2 one { get { return new Vector2(1.0f, 1.0f); } }
 
     public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
     public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
     public static Vector2 operator *(Vector2 a, float f) { return new Vector2(a.x * f, a.y * f); }
     public static Vector2 operator /(Vector2 a, float f) { return new Vector2(a.x / f, a.y / f); }
-    public static bool operator ==(Vector2 a, Vector2 b) { return a.x == b.x && a.y == b.y; }
-    public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
     public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0.0f); }
     public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-    public override bool Equals(object other) { return other is Vector2 v && this == v; }
-    public override int GetHashCode() { return HashCode.Combine(x, y); }
 }
 
 public struct Vector3
@@ -49,8 +43,6 @@ public struct Vector3
 
     public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
     public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-    public static Vector3 operator *(Vector3 a, float f) { return new Vector3(a.x * f, a.y * f, a.z * f); }
-    public static Vector3 operator /(Vector3 a, float f) { return new Vector3(a.x / f, a.y / f, a.z / f); }
     public static bool operator ==(Vector3 a, Vector3 b) { return a.x == b.x && a.y == b.y && a.z == b.z; }
     public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
     public override bool Equals(object other) { return other is Vector3 v && this == v; }

@@ -1,6 +1,4 @@
-// A stand-in for the Unity engine, not the engine itself: animation, sound, sprites, text,
-// resources and the application print what a player would see and hear, with only the members
-// that the game's scripts, the start and the tests call.
+// A stand-in for the Unity engine, not the engine itself: what a player would see and hear.
 using System;
 using System.Collections.Generic;
 

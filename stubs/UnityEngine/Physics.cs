@@ -1,5 +1,4 @@
-// A stand-in for the Unity engine, not the engine itself: boxes, bodies, raycasts and contacts,
-// with only the members that the game's scripts, the start and the tests call.
+// A stand-in for the Unity engine, not the engine itself: boxes, bodies, raycasts, contacts.
 using System;
 
 namespace UnityEngine;

@@ -1,5 +1,4 @@
-// A stand-in for the Unity engine, not the engine itself: the host that loads an empty world,
-// runs frames from typed input lines and prints the scene after each line.
+// A stand-in for the Unity engine, not the engine itself: the world and its frame loop.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
