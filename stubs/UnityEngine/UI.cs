@@ -8,15 +8,8 @@ namespace UnityEngine.UI;
 /// </summary>
 public class Text : Component
 {
-    private string value;
-
     public string text
     {
-        get { return value; }
-        set
-        {
-            this.value = value;
-            Console.WriteLine(gameObject.name + " text: " + value);
-        }
+        set { Console.WriteLine(gameObject.name + " text: " + value); }
     }
 }
