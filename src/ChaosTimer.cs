@@ -12,6 +12,11 @@ public class ChaosTimer : MonoBehaviour
         EventDispatcher<int>.AddReceiver(IntegerListener);
     }
 
+    void OnDestroy()
+    {
+        EventDispatcher<int>.RemoveReceiver(IntegerListener);
+    }
+
     void IntegerListener(int data, GameEvent context)
     {
         if (context == GameEvent.Start)

@@ -13,6 +13,14 @@ public static class EventDispatcher<T>
         receivers += receiver;
     }
 
+    /// <summary>
+    /// Called when the receiver's object is destroyed, so a dead receiver gets no more posts.
+    /// </summary>
+    public static void RemoveReceiver(EventListener<T> receiver)
+    {
+        receivers -= receiver;
+    }
+
     public static void Post(T data, GameEvent context)
     {
         if (receivers != null)

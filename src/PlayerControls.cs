@@ -78,13 +78,14 @@ public class PlayerControls : MonoBehaviour
     }
 
     /// <summary>
-    /// True when one of the contacts involves this player's own collider.
+    /// True when one of the contacts on this player's own collider pushes it up, so walls and
+    /// ceilings are no ground.
     /// </summary>
     private bool IsFoot(Collision2D collision)
     {
         for (int i = 0; i < collision.contacts.Length; i++)
         {
-            if (collision.contacts[i].otherCollider == colliderRef)
+            if (collision.contacts[i].otherCollider == colliderRef && collision.contacts[i].normal.y > 0.0f)
                 return true;
         }
         return false;
@@ -108,7 +109,9 @@ public class PlayerControls : MonoBehaviour
     {
         if (!falling)
         {
-            if (falling && IsFoot(collision))
+            // An ending contact holds no contact points, so any ending contact starts a fall; ground
+            // still touched ends it again in OnCollisionStay2D.
+            if (!IsFoot(collision))
             {
                 falling = true;
                 animatorRef.SetBool("IsFalling", falling);
@@ -326,7 +329,7 @@ public class PlayerControls : MonoBehaviour
             else if(piece.eulerAngles != pieceTargetRotation)
             {
                 piece.eulerAngles = pieceTargetRotation;
-                piece.localPosition = pieceOffset;
+                piece.localPosition = new Vector3((facingRight) ? pieceOffset.x : -pieceOffset.x, pieceOffset.y, pieceOffset.z);
             }
 
         }

@@ -45,6 +45,12 @@ public class PlayerManager : MonoBehaviour
         StartCoroutine(Lobby());
     }
 
+    void OnDestroy()
+    {
+        EventDispatcher<PlayerControls>.RemoveReceiver(PlayerListener);
+        EventDispatcher<int>.RemoveReceiver(IntegerListener);
+    }
+
     void IntegerListener(int data, GameEvent context)
     {
         if(context == GameEvent.StartChaos)
@@ -104,8 +110,8 @@ public class PlayerManager : MonoBehaviour
 
             CheckStart();
 
-            CheckDebug();
             CheckDebugStart();
+            CheckDebug();
 
             yield return null;
         }

@@ -15,6 +15,11 @@ public class Score : MonoBehaviour
 		// Registered in Awake so Score events posted during other Start calls are not missed.
 		EventDispatcher<int>.AddReceiver(IntegerListener);
 	}
+
+	void OnDestroy()
+	{
+		EventDispatcher<int>.RemoveReceiver(IntegerListener);
+	}
 	
 	void IntegerListener (int data, GameEvent context)
 	{

@@ -22,6 +22,11 @@ public class SoundManager : MonoBehaviour
 
         EventDispatcher<int>.AddReceiver(IntegerListener);
 	}
+
+    void OnDestroy()
+    {
+        EventDispatcher<int>.RemoveReceiver(IntegerListener);
+    }
     
     void IntegerListener(int data, GameEvent context)
     {

@@ -14,6 +14,11 @@ public class SwapBackground : MonoBehaviour {
 
 		EventDispatcher<int>.AddReceiver(IntegerListener);
 	}
+
+	void OnDestroy()
+	{
+		EventDispatcher<int>.RemoveReceiver(IntegerListener);
+	}
 	
 	void IntegerListener(int data, GameEvent gameEvent)
 	{

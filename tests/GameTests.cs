@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -19,14 +18,10 @@ public class GameTests
     List<GameEvent> events = new List<GameEvent>();
 
     /// <summary>
-    /// Builds the scene with an empty event bus and records what it prints and posts.
+    /// Builds the scene, which destroys the last test's one, and records what it prints and posts.
     /// </summary>
     public GameTests()
     {
-        foreach (Type bus in new Type[] { typeof(EventDispatcher<int>), typeof(EventDispatcher<PlayerControls>) })
-        {
-            bus.GetField("receivers", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        }
         Console.SetOut(output);
         ExampleScene.Build();
         EventDispatcher<int>.AddReceiver((data, context) => events.Add(context));
@@ -88,11 +83,15 @@ public class GameTests
     [Fact]
     public void ChaosTurnsTheMusicAndBackgroundAndSetsPlayersGoing()
     {
+        Run("\n");
+        ExampleScene.Build();
         string printed = Run("Jump_1\nSpace\n45 Horizontal_1=-1\n");
         Assert.DoesNotContain(GameEvent.StartChaos, events);
         Assert.Equal(-6.0f, Player1.position.x);
         printed = Run("10\n10 Horizontal_1=-1\n");
         Assert.Contains("stop calm\nplay panic\nBackground plays Intro-ShitsReal", printed);
+        Assert.Equal(2, printed.Split("stop calm").Length);
+        Assert.Equal(2, printed.Split("Intro-ShitsReal").Length);
         Assert.Equal(-6.8f, Player1.position.x, 3);
     }
 
@@ -117,6 +116,15 @@ public class GameTests
         Assert.Contains("IsFalling=False", printed);
         Assert.Equal(2, printed.Split("Jump!").Length);
         Assert.Equal(4, Run("70 Jump_1\n").Split("Jump!").Length);
+    }
+
+    [Fact]
+    public void NoJumpInMidAirAfterTouchingAWallOrWalkingOffALedge()
+    {
+        Assert.Equal(2, Run(Playing + "10 Jump_1 Horizontal_1=1\n").Split("Jump!").Length);
+        ExampleScene.Build();
+        output.GetStringBuilder().Clear();
+        Assert.DoesNotContain("Jump!", Run(Playing + "60 Horizontal_1=-1\nJump_1\n"));
     }
 
     [Fact]
@@ -175,10 +183,11 @@ public class GameTests
     }
 
     [Fact]
-    public void ScoreShowsTheClearedPlatforms()
+    public void ScoreShowsTheClearedPlatformsOnceAfterAReload()
     {
+        ExampleScene.Build();
         EventDispatcher<int>.Post(7, GameEvent.Score);
-        Assert.EndsWith("Score text: YOU CLEARED 7 PLATFORMS\n", output.ToString());
+        Assert.Equal("SCORE\nScore text: YOU CLEARED 7 PLATFORMS\n", output.ToString());
     }
 
     [Fact]

@@ -45,6 +45,7 @@ public class Collider2D : Component
 public struct ContactPoint2D
 {
     public Collider2D otherCollider;
+    public Vector2 normal;
 }
 
 public class Collision2D

@@ -18,10 +18,12 @@ public static class SceneHost
     private static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
     /// <summary>
-    /// Starts from an empty world, so that a scene can be built again in the same process.
+    /// Destroys the old world and starts from an empty one, so that a scene can be built again in
+    /// the same process.
     /// </summary>
     public static void Load()
     {
+        Send("OnDestroy");
         objects.Clear();
         touching.Clear();
         Resources.prefabs.Clear();
@@ -195,7 +197,8 @@ public static class SceneHost
     }
 
     /// <summary>
-    /// Sends the call to both objects; each contact names the receiver's own collider.
+    /// Sends the call to both objects; each contact names the receiver's own collider and the
+    /// normal of the touching faces, pointing from the other box to it.
     /// </summary>
     static void Contact(Collider2D a, Collider2D b, string method, int points)
     {
@@ -205,6 +208,9 @@ public static class SceneHost
             if (points > 0)
             {
                 collision.contacts[0].otherCollider = own;
+                Vector2 overlap = a.Overlap(b);
+                Vector2 away = own.transform.position - (own == a ? b : a).transform.position;
+                collision.contacts[0].normal = overlap.x < overlap.y ? new Vector2(Math.Sign(away.x), 0.0f) : new Vector2(0.0f, Math.Sign(away.y));
             }
             foreach (Component component in own.gameObject.components)
             {
