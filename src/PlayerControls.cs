@@ -199,7 +199,7 @@ public class PlayerControls : MonoBehaviour
             //Holding block check
             if (piece == null)
             {
-                Vector2 origin = (Vector2)transformRef.position;
+                Vector2 origin = transformRef.position;
                 origin.x += (facingRight) ? grabOffset.x : -grabOffset.x;
                 origin.y +=  grabOffset.y; 
 

@@ -29,7 +29,7 @@ public class PlayerManager : MonoBehaviour
     {
         // Always creates four players; paths are used in turn, so two paths give the order A, B,
         // A, B.
-        players = PopulateList<PlayerControls>(playerPaths, 4);
+        players = PopulateList<PlayerControls>(playerPaths, MAX_PLAYERS);
         activePlayers = new List<PlayerControls>();
         inActivePlayers = new List<PlayerControls>();
 
