@@ -256,16 +256,6 @@ public class PlayerControls : MonoBehaviour
         piece.parent = transformRef;
         piece.localPosition = pos;
 
-        Vector3 scaleMod = Vector3.one;
-
-
-        if (!facingRight)
-        {
-            scaleMod.x = -1.0f;
-        }
-
-
-
         piecePickupScale = transformRef.localScale; 
 
         pieceTargetRotation = piece.localEulerAngles;

@@ -256,8 +256,6 @@ public class PlayerManager : MonoBehaviour
         {
             GameObject playerObj = Instantiate(Resources.Load(paths[currentPath])) as GameObject;
             
-            SpriteRenderer[] renderers = playerObj.GetComponentsInChildren<SpriteRenderer>();
-            
             aList.Add(playerObj.GetComponent<T>());
             
             playerObj.SetActive(false);

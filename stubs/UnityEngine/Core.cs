@@ -83,25 +83,6 @@ public class GameObject : Object
         }
         return null;
     }
-
-    /// <summary>
-    /// The components of type T on this object and on every object under it.
-    /// </summary>
-    public T[] GetComponentsInChildren<T>() where T : Component
-    {
-        List<T> found = new List<T>();
-        foreach (GameObject other in SceneHost.objects)
-        {
-            for (Transform t = other.transform; t != null; t = t.parent)
-            {
-                if (t == transform && other.GetComponent<T>() != null)
-                {
-                    found.Add(other.GetComponent<T>());
-                }
-            }
-        }
-        return found.ToArray();
-    }
 }
 
 /// <summary>
