@@ -202,13 +202,13 @@ public static class SceneHost
     /// </summary>
     static void Contact(Collider2D a, Collider2D b, string method, int points)
     {
+        Vector2 overlap = a.Overlap(b);
         foreach (Collider2D own in new Collider2D[] { a, b })
         {
             Collision2D collision = new Collision2D { contacts = new ContactPoint2D[points] };
             if (points > 0)
             {
                 collision.contacts[0].otherCollider = own;
-                Vector2 overlap = a.Overlap(b);
                 Vector2 away = own.transform.position - (own == a ? b : a).transform.position;
                 collision.contacts[0].normal = overlap.x < overlap.y ? new Vector2(Math.Sign(away.x), 0.0f) : new Vector2(0.0f, Math.Sign(away.y));
             }
